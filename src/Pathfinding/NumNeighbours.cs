@@ -1,0 +1,9 @@
+namespace Pathfinding {
+	/// <summary>
+	/// Four links orthogonal neighbours only; Eight adds the diagonals.
+	/// </summary>
+	public enum NumNeighbours {
+		Four,
+		Eight
+	}
+}
