@@ -83,6 +83,22 @@ public static class Level {
 		return go;
 	}
 
+	public static GameObject Present () {
+		GameObject present = Prefab("Present");
+		Collider<SphereCollider>(present, 0.3f, true);
+		present.AddComponent<Rigidbody>();
+		present.AddComponent<SantaPresent>().candyExplosionPrefab = CandyExplosion();
+		return present;
+	}
+
+	public static GameObject Mine () {
+		GameObject mine = Prefab("Mine");
+		mine.tag = "SantaMine";
+		Collider<SphereCollider>(mine, 0.5f);
+		mine.AddComponent<SantaPresentMine>().candyExplosionPrefab = CandyExplosion();
+		return mine;
+	}
+
 	/// <summary>The main camera, the player with its elf model, the HUD, the pause menu and the end screens.</summary>
 	public static Player Player (Vector3 position) {
 		GameObject camera = Object("Main Camera", position + new Vector3(0, 2, -5));
@@ -206,16 +222,8 @@ public static class Level {
 		santa.healthBar = HealthBar(go);
 		santa.healthBarMaxX = 3;
 
-		GameObject present = Prefab("Present");
-		Collider<SphereCollider>(present, 0.3f, true);
-		present.AddComponent<Rigidbody>();
-		present.AddComponent<SantaPresent>().candyExplosionPrefab = CandyExplosion();
-		santa.santaPresentPrefab = present;
-		GameObject mine = Prefab("Mine");
-		mine.tag = "SantaMine";
-		Collider<SphereCollider>(mine, 0.5f);
-		mine.AddComponent<SantaPresentMine>().candyExplosionPrefab = CandyExplosion();
-		santa.santaPresentMinePrefab = mine;
+		santa.santaPresentPrefab = Present();
+		santa.santaPresentMinePrefab = Mine();
 		santa.throwPresentsInSledCooldown = 3;
 		santa.throwPresentsRunningAroundTownCooldown = 3;
 		santa.placePresentMinesCooldown = 2;
