@@ -4,7 +4,7 @@ using UnityEngine;
 using Pathfinding;
 
 public static class Level {
-	public const int PlayerLayer = 8, EnemyLayer = 9, ObstacleLayer = 10;
+	public const int PlayerLayer = 8, EnemyLayer = 9, ObstacleLayer = 10, PresentLayer = 11;
 	/// <summary>What snowballs and the player's aim can hit: everything but the player.</summary>
 	public static readonly LayerMask NotPlayer = ~(1 << PlayerLayer);
 
@@ -83,8 +83,11 @@ public static class Level {
 		return go;
 	}
 
+	/// <summary>A present, on a layer that passes through Santa and his sled.</summary>
 	public static GameObject Present () {
+		Physics.IgnoreLayerCollision(PresentLayer, EnemyLayer);
 		GameObject present = Prefab("Present");
+		present.layer = PresentLayer;
 		Collider<SphereCollider>(present, 0.3f, true);
 		present.AddComponent<Rigidbody>();
 		present.AddComponent<SantaPresent>().candyExplosionPrefab = CandyExplosion();

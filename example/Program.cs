@@ -23,6 +23,7 @@ public static class Program {
 		Say("Start clicked: loading " + Application.loadedLevelName);
 
 		Player player = Level.Town();
+		player.maxHealth = 20;
 		Engine.Frames(5);
 		Input.SetAxis("Vertical", 1);
 		Engine.Frames(50);
@@ -54,10 +55,23 @@ public static class Program {
 		Click(Menu.instance.transform.GetChild(0).GetComponent<Button>());
 		Say("Resume clicked: menu shown " + Menu.instance.gameObject.activeSelf + ", time scale " + Time.timeScale);
 
-		for (int i = 0; i < 1500 && !SuccessScreen.instance.gameObject.activeSelf && !DeathScreen.instance.gameObject.activeSelf; i++) {
+		SantaPhase phase = Santa.instance._santaPhase;
+		Vector3 last = Santa.instance.transform.position;
+		for (int i = 0; i < 15000 && !SuccessScreen.instance.gameObject.activeSelf && !DeathScreen.instance.gameObject.activeSelf; i++) {
+			Santa santa = Santa.instance;
+			Vector3 target = santa._santaPhase == SantaPhase.SantaInSled ? santa.sledModel.transform.position : santa.transform.position;
+			Vector3 velocity = (santa.transform.position - last) / Time.deltaTime;
+			last = santa.transform.position;
+			target += velocity * (Vector3.Distance(target, player.transform.position) / player.projectile.GetComponent<Projectile>().speed);
+			Camera.main.transform.position = player.transform.position + new Vector3(0, 2, 0);
+			Camera.main.transform.rotation = Quaternion.LookRotation(target - Camera.main.transform.position);
+			Input.SetMouseButton(0, i % 20 < 10 && player.ammo > 0);
+			Input.SetButton("Reload", player.ammo == 0 && i % 20 < 10);
 			Engine.Frame();
-			if (i % 250 == 0) Say("Santa is in phase " + Santa.instance._santaPhase + " at " + Santa.instance.transform.position + "; player health " + player.health);
+			if (santa._santaPhase != phase) Say("Santa's bar is empty: he goes on " + (phase = santa._santaPhase) + "; player health " + player.health);
 		}
-		Say(DeathScreen.instance.gameObject.activeSelf ? DeathScreen.instance.deadMessage.text : "The player stands; Santa is in phase " + Santa.instance._santaPhase);
+		Input.SetMouseButton(0, false);
+		Engine.Frames(200);
+		Say(DeathScreen.instance.gameObject.activeSelf ? DeathScreen.instance.deadMessage.text : SuccessScreen.instance.gameObject.activeSelf ? SuccessScreen.instance.notification.text : "Santa is still " + phase);
 	}
 }

@@ -323,7 +323,7 @@ public class Santa : DamageableObject
 
     #region Phase Running Around Town
     /// <summary>
-    /// Same aiming as in the sled, but no throw animation is started here.
+    /// Same aiming as in the sled; once a reachable arc is found the throw animation is started.
     /// </summary>
     private IEnumerator ThrowPresentsRunningAroundTownCoroutine()
     {
@@ -347,6 +347,11 @@ public class Santa : DamageableObject
                     Vector3 vel = Player.instance.GetComponent<CharacterMotor>().movement.velocity;
                     Vector3 targetPredicted = Player.instance.transform.position + vel * time;
                     launchVelocity = GetLaunchVector(transform.position, targetPredicted, SantaPresent.SANTA_PRESENT_VELOCITY, 9.81f);
+
+                    if (launchVelocity != Vector3.zero)
+                    {
+                        _throw = true;
+                    }
                 }
 
                 yield return new WaitForEndOfFrame();
@@ -396,8 +401,7 @@ public class Santa : DamageableObject
     /// </summary>
     private void Repath()
     {
-        // Cleared only on a successful path, so after a pathfinding error no further periodic
-        // repath is issued.
+        // Cleared in OnPathCompleted on success and on error alike.
         requestingPath = true;
         switch (_santaPhase)
         {
@@ -558,6 +562,7 @@ public class Santa : DamageableObject
         }
         else
         {
+            requestingPath = false;
             Debug.Log("Error in Pathfinding");
         }
     }

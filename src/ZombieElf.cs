@@ -224,9 +224,15 @@ public class ZombieElf : DamageableObject {
 	}
 
 	private void OnLeftFootDown () {
+		if(!elfLeftFootstepAudioSource.isPlaying) {
+			elfLeftFootstepAudioSource.Play();
+		}
 	}
 
 	private void OnRightFootDown () {
+		if(!elfRightFootstepAudioSource.isPlaying) {
+			elfRightFootstepAudioSource.Play();
+		}
 	}
 
 }

@@ -21,6 +21,7 @@ namespace UnityEngine {
 			kept.Clear();
 			coroutines.Clear();
 			Physics.contacts.Clear();
+			Physics.ignored.Clear();
 			Input.held.Clear();
 			Input.before.Clear();
 			Input.axes.Clear();

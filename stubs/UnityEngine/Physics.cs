@@ -48,6 +48,13 @@ namespace UnityEngine {
 	public static class Physics {
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		internal static HashSet<Tuple<Collider, Collider>> contacts = new HashSet<Tuple<Collider, Collider>>();
+		internal static HashSet<int> ignored = new HashSet<int>();
+
+		/// <summary>The project's layer collision matrix: colliders on these two layers never touch.</summary>
+		public static void IgnoreLayerCollision (int layer1, int layer2) {
+			ignored.Add(layer1 << 5 | layer2);
+			ignored.Add(layer2 << 5 | layer1);
+		}
 
 		internal static List<Collider> Colliders (int mask) {
 			var list = new List<Collider>();
@@ -58,7 +65,7 @@ namespace UnityEngine {
 		}
 
 		internal static bool Touch (Collider a, Collider b) {
-			return Vector3.Distance(a.transform.position, b.transform.position) < a.radius + b.radius;
+			return !ignored.Contains(a.gameObject.layer << 5 | b.gameObject.layer) && Vector3.Distance(a.transform.position, b.transform.position) < a.radius + b.radius;
 		}
 
 		/// <summary>Moves the bodies by their velocity, then sends OnTriggerEnter for each new trigger contact.</summary>
