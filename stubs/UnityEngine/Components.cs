@@ -62,7 +62,7 @@ namespace UnityEngine {
 
 	public class Renderer : Component {
 		[System.NonSerialized] Material _material;
-		public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
+		public Material material { get { return _material ?? (_material = new Material()); } }
 	}
 
 	public class SkinnedMeshRenderer : Renderer { }
