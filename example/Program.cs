@@ -5,14 +5,16 @@ using UnityEngine;
 public static class Program {
 	static void Say (string what) { System.Console.WriteLine("[" + Time.time.ToString("F1") + "s] " + what); }
 
-	static void Click (Button button) {
-		Rect r = button.guiTexture.pixelInset;
-		Input.mousePosition = new Vector3(r.x + 1, r.y + 1, 0);
+	/// <summary>Presses the left mouse button at a screen point for one frame, then releases it there.</summary>
+	public static void Click (float x, float y) {
+		Input.mousePosition = new Vector3(x, y, 0);
 		Input.SetMouseButton(0, true);
 		Engine.Frame();
 		Input.SetMouseButton(0, false);
 		Engine.Frame();
 	}
+
+	static void Click (Button button) { Click(button.guiTexture.pixelInset.x + 1, button.guiTexture.pixelInset.y + 1); }
 
 	public static void Main () {
 		Engine.Reset();

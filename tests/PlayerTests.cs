@@ -60,14 +60,14 @@ public class PlayerTests : SceneTest {
 
 		player.ammo = 0;
 		Seconds(0.5f);
-		Click(0, 0);
+		Program.Click(0, 0);
 		Assert.Equal(0, player.ammo);
 		Assert.True(player.outOfSnowballsAudioSource.isPlaying);
 	}
 
 	[Fact]
 	public void ReloadOnTheGroundRefillsAmmoAndSlots () {
-		Click(0, 0);
+		Program.Click(0, 0);
 		Seconds(0.5f);
 		Tap("Reload");
 		Assert.True(animator.GetBool("Reload"));
@@ -117,7 +117,7 @@ public class PlayerTests : SceneTest {
 		Seconds(0.5f);
 		Assert.Equal(Vector3.zero, player.transform.position);
 
-		Click(10, 410);
+		Program.Click(10, 410);
 		Assert.False(Menu.instance.gameObject.activeSelf);
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(Screen.lockCursor);
@@ -143,13 +143,13 @@ public class PlayerTests : SceneTest {
 		Assert.Null(Application.loadedLevelName);
 
 		quit.disabled = true;
-		Click(110, 110);
+		Program.Click(110, 110);
 		Assert.Equal(quit.disabledColor, quit.guiTexture.color);
 		Assert.False(Application.quitRequested);
 		quit.disabled = false;
-		Click(110, 110);
+		Program.Click(110, 110);
 		Assert.True(Application.quitRequested);
-		Click(110, 210);
+		Program.Click(110, 210);
 		Assert.Equal("Town", Application.loadedLevelName);
 	}
 

@@ -16,11 +16,4 @@ public abstract class SceneTest {
 		Engine.Frame();
 		Input.SetButton(button, false);
 	}
-
-	/// <summary>Presses the left mouse button at a screen point for one frame, then releases it there.</summary>
-	protected static void Click (float x, float y) {
-		Input.mousePosition = new Vector3(x, y, 0);
-		Tap("mouse0");
-		Engine.Frame();
-	}
 }
