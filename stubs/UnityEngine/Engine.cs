@@ -44,7 +44,7 @@ namespace UnityEngine {
 			frameCount++;
 			Time.deltaTime = frameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			foreach (Behaviour b in Behaviours(false)) {
+			foreach (Behaviour b in Behaviours()) {
 				if (b.gameObject.Live && b.enabled && !b.started) {
 					b.started = true;
 					b.Call("Start", null);
@@ -62,19 +62,16 @@ namespace UnityEngine {
 			foreach (GameObject go in objects.ToArray()) if (go.dying) go.Remove();
 		}
 
-		static List<Behaviour> Behaviours (bool startedOnly) {
+		static List<Behaviour> Behaviours () {
 			var list = new List<Behaviour>();
 			foreach (GameObject go in objects.ToArray()) {
-				foreach (Component c in go.components) {
-					Behaviour b = c as Behaviour;
-					if (b != null && (b.started || !startedOnly)) list.Add(b);
-				}
+				foreach (Component c in go.components) if (c is Behaviour) list.Add((Behaviour)c);
 			}
 			return list;
 		}
 
 		static void Send (string message) {
-			foreach (Behaviour b in Behaviours(true)) if (b.gameObject.Live && b.enabled) b.Call(message, null);
+			foreach (Behaviour b in Behaviours()) if (b.started && b.gameObject.Live && b.enabled) b.Call(message, null);
 		}
 
 		static void Resume (bool endOfFrame) {
