@@ -38,14 +38,16 @@ namespace Pathfinding {
 			GraphNode from = graph == null ? null : graph.Nearest(start), to = graph == null ? null : graph.Nearest(end);
 			var cameFrom = new Dictionary<GraphNode, GraphNode>();
 			var cost = new Dictionary<GraphNode, float>();
+			var estimate = new Dictionary<GraphNode, float>();
 			var open = new List<GraphNode>();
 			if (from != null && to != null) {
 				cost[from] = 0;
+				estimate[from] = Vector3.Distance(from.position, to.position);
 				open.Add(from);
 			}
 			while (open.Count > 0) {
 				GraphNode n = open[0];
-				foreach (GraphNode o in open) if (cost[o] + Vector3.Distance(o.position, to.position) < cost[n] + Vector3.Distance(n.position, to.position)) n = o;
+				foreach (GraphNode o in open) if (estimate[o] < estimate[n]) n = o;
 				if (n == to) break;
 				open.Remove(n);
 				foreach (GraphNode m in graph.Neighbours(n)) {
@@ -53,6 +55,7 @@ namespace Pathfinding {
 					float old;
 					if (cost.TryGetValue(m, out old) && old <= c) continue;
 					cost[m] = c;
+					estimate[m] = c + Vector3.Distance(m.position, to.position);
 					cameFrom[m] = n;
 					if (!open.Contains(m)) open.Add(m);
 				}
