@@ -103,7 +103,7 @@ public static class Level {
 	}
 
 	/// <summary>The main camera, the player with its elf model, the HUD, the pause menu and the end screens.</summary>
-	public static Player Player (Vector3 position) {
+	public static Player Player (Vector3 position, int health = 3) {
 		GameObject camera = Object("Main Camera", position + new Vector3(0, 2, -5));
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
@@ -140,11 +140,11 @@ public static class Level {
 
 		p.projectile = Snowball();
 		p.maxAmmo = 5;
-		p.maxHealth = 3;
+		p.maxHealth = health;
 		p.ammoSlots = new GUITexture[5];
 		for (int i = 0; i < 5; i++) p.ammoSlots[i] = Gui(Object("AmmoSlot", Vector3.zero), 600 + i * 30, 0);
-		p.healthSlots = new GUITexture[3];
-		for (int i = 0; i < 3; i++) p.healthSlots[i] = Gui(Object("HealthSlot", Vector3.zero), i * 30, 0);
+		p.healthSlots = new GUITexture[health];
+		for (int i = 0; i < health; i++) p.healthSlots[i] = Gui(Object("HealthSlot", Vector3.zero), i * 30, 0);
 		p.ammoAvailable = Color.white;
 		p.ammoNotAvailable = new Color(1, 1, 1, 0.2f);
 		p.healthAvailable = Color.red;
@@ -293,10 +293,10 @@ public static class Level {
 	}
 
 	/// <summary>The whole level: the player, an elf behind a rock, Santa, pickups and the graph they path on.</summary>
-	public static Player Town () {
+	public static Player Town (int health = 3) {
 		Graph();
 		Obstacle(new Vector3(0, 0, 10), 2);
-		Player player = Player(Vector3.zero);
+		Player player = Player(Vector3.zero, health);
 		ZombieElf(new Vector3(0, 0, 16));
 		Santa(new Vector3(0, 20, -25));
 		Pickup<HealthPickup>(new Vector3(5, 0, 0));

@@ -5,75 +5,100 @@ using UnityEngine;
 public static class Program {
 	static void Say (string what) { System.Console.WriteLine("[" + Time.time.ToString("F1") + "s] " + what); }
 
+	static Player _player;
+	static ZombieElf _elf;
+	static string[] _seen = new string[0];
+
+	/// <summary>Runs frames, and after each tells every change worth seeing: ammo, health, Santa's phase, the elf's health, the screens.</summary>
+	static void Frames (int count) {
+		for (int i = 0; i < count; i++) {
+			Engine.Frame();
+			if (_player == null) continue;
+			string[] now = {
+				"ammo " + _player.ammo + " of " + _player.maxAmmo, "health " + _player.health + " of " + _player.maxHealth,
+				"Santa's phase " + Santa.instance._santaPhase, "elf health " + _elf.health,
+				"menu shown " + Menu.instance.gameObject.activeSelf, "death screen shown " + DeathScreen.instance.gameObject.activeSelf,
+				"success screen shown " + SuccessScreen.instance.gameObject.activeSelf };
+			for (int j = 0; j < now.Length; j++) if (_seen.Length != now.Length || _seen[j] != now[j]) Say(now[j]);
+			_seen = now;
+		}
+	}
+
 	/// <summary>Presses the left mouse button at a screen point for one frame, then releases it there.</summary>
 	public static void Click (float x, float y) {
 		Input.mousePosition = new Vector3(x, y, 0);
 		Input.SetMouseButton(0, true);
-		Engine.Frame();
+		Frames(1);
 		Input.SetMouseButton(0, false);
-		Engine.Frame();
+		Frames(1);
 	}
 
 	static void Click (Button button) { Click(button.guiTexture.pixelInset.x + 1, button.guiTexture.pixelInset.y + 1); }
 
+	/// <summary>Looks from the player at a target for a frame, throwing in bursts and reloading when out.</summary>
+	static void Shoot (Vector3 target, int frame) {
+		Camera.main.transform.position = _player.transform.position;
+		Camera.main.transform.rotation = Quaternion.LookRotation(target - Camera.main.transform.position);
+		Input.SetMouseButton(0, frame % 20 < 10 && _player.ammo > 0);
+		Input.SetButton("Reload", _player.ammo == 0 && frame % 20 < 10);
+		Frames(1);
+	}
+
 	public static void Main () {
 		Engine.Reset();
 		CameraPan pan = Level.Title();
-		Engine.Frames(100);
+		Frames(100);
 		Say("Title: the camera pans, now at " + pan.transform.position + "; music playing: " + BackgroundMusic.instance.audio.isPlaying);
 		Click(GameObject.FindObjectsOfType(typeof(Button)) is Button[] buttons ? System.Array.Find(buttons, b => b.name == "Start") : null);
 		Say("Start clicked: loading " + Application.loadedLevelName);
 
-		Player player = Level.Town();
-		player.maxHealth = 20;
-		Engine.Frames(5);
+		Player player = _player = Level.Town(10);
+		_elf = (ZombieElf)GameObject.FindObjectsOfType(typeof(ZombieElf))[0];
+		Frames(5);
 		Input.SetAxis("Vertical", 1);
-		Engine.Frames(50);
+		Frames(60);
 		Input.SetAxis("Vertical", 0);
 		Say("Walked forward to " + player.transform.position);
 
 		Input.SetButton("Jump", true);
-		Engine.Frames(10);
-		Say("Jumped: height " + player.transform.position.y.ToString("F2") + ", Jump flag " + player.animator.GetBool("Jump"));
+		Frames(10);
+		Say("Jumped: height " + player.transform.position.y.ToString("F2"));
 		Input.SetButton("Jump", false);
-		Engine.Frames(60);
+		Frames(60);
 
-		Camera.main.transform.rotation = Quaternion.LookRotation(new Vector3(0, 0, 16) - Camera.main.transform.position);
-		Input.SetMouseButton(0, true);
-		Engine.Frame();
+		Say("Throws snowballs at the elf until it falls");
+		for (int i = 0; i < 3000 && !_elf.Dead; i++) Shoot(_elf.transform.position + Vector3.up, i);
 		Input.SetMouseButton(0, false);
-		Engine.Frames(60);
-		Say("Threw a snowball: ammo " + player.ammo + " of " + player.maxAmmo);
-
-		Input.SetButton("Reload", true);
-		Engine.Frames(70);
 		Input.SetButton("Reload", false);
-		Say("Reloaded: ammo " + player.ammo);
+		Input.SetAxis("Vertical", -1);
+		Frames(100);
+		Input.SetAxis("Vertical", 0);
+		Say("Backed away from the elf to " + player.transform.position);
 
+		Say("Reloads");
+		Input.SetButton("Reload", true);
+		Frames(70);
+		Input.SetButton("Reload", false);
+
+		Say("Presses Escape, then clicks Resume");
 		Input.SetKey(KeyCode.Escape, true);
-		Engine.Frame();
+		Frames(1);
 		Input.SetKey(KeyCode.Escape, false);
-		Say("Escape: menu shown " + Menu.instance.gameObject.activeSelf + ", time scale " + Time.timeScale + ", cursor locked " + Screen.lockCursor);
+		Say("Time scale " + Time.timeScale + ", cursor locked " + Screen.lockCursor);
 		Click(Menu.instance.transform.GetChild(0).GetComponent<Button>());
-		Say("Resume clicked: menu shown " + Menu.instance.gameObject.activeSelf + ", time scale " + Time.timeScale);
+		Say("Time scale " + Time.timeScale + ", cursor locked " + Screen.lockCursor);
 
-		SantaPhase phase = Santa.instance._santaPhase;
+		Say("Fights Santa");
 		Vector3 last = Santa.instance.transform.position;
 		for (int i = 0; i < 15000 && !SuccessScreen.instance.gameObject.activeSelf && !DeathScreen.instance.gameObject.activeSelf; i++) {
 			Santa santa = Santa.instance;
 			Vector3 target = santa._santaPhase == SantaPhase.SantaInSled ? santa.sledModel.transform.position : santa.transform.position;
 			Vector3 velocity = (santa.transform.position - last) / Time.deltaTime;
 			last = santa.transform.position;
-			target += velocity * (Vector3.Distance(target, player.transform.position) / player.projectile.GetComponent<Projectile>().speed);
-			Camera.main.transform.position = player.transform.position + new Vector3(0, 2, 0);
-			Camera.main.transform.rotation = Quaternion.LookRotation(target - Camera.main.transform.position);
-			Input.SetMouseButton(0, i % 20 < 10 && player.ammo > 0);
-			Input.SetButton("Reload", player.ammo == 0 && i % 20 < 10);
-			Engine.Frame();
-			if (santa._santaPhase != phase) Say("Santa's bar is empty: he goes on " + (phase = santa._santaPhase) + "; player health " + player.health);
+			Shoot(target + velocity * (0.3f + Vector3.Distance(target, player.transform.position) / player.projectile.GetComponent<Projectile>().speed), i);
 		}
 		Input.SetMouseButton(0, false);
-		Engine.Frames(200);
-		Say(DeathScreen.instance.gameObject.activeSelf ? DeathScreen.instance.deadMessage.text : SuccessScreen.instance.gameObject.activeSelf ? SuccessScreen.instance.notification.text : "Santa is still " + phase);
+		Frames(200);
+		Say(DeathScreen.instance.gameObject.activeSelf ? DeathScreen.instance.deadMessage.text : SuccessScreen.instance.gameObject.activeSelf ? SuccessScreen.instance.notification.text : "Santa is still " + Santa.instance._santaPhase);
 	}
 }
