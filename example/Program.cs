@@ -52,17 +52,17 @@ public static class Program {
 		Click(GameObject.FindObjectsOfType(typeof(Button)) is Button[] buttons ? System.Array.Find(buttons, b => b.name == "Start") : null);
 		Say("Start clicked: loading " + Application.loadedLevelName);
 
-		Player player = _player = Level.Town(10);
+		_player = Level.Town(10);
 		_elf = (ZombieElf)GameObject.FindObjectsOfType(typeof(ZombieElf))[0];
 		Frames(5);
 		Input.SetAxis("Vertical", 1);
 		Frames(60);
 		Input.SetAxis("Vertical", 0);
-		Say("Walked forward to " + player.transform.position);
+		Say("Walked forward to " + _player.transform.position);
 
 		Input.SetButton("Jump", true);
 		Frames(10);
-		Say("Jumped: height " + player.transform.position.y.ToString("F2"));
+		Say("Jumped: height " + _player.transform.position.y.ToString("F2"));
 		Input.SetButton("Jump", false);
 		Frames(60);
 
@@ -73,7 +73,7 @@ public static class Program {
 		Input.SetAxis("Vertical", -1);
 		Frames(100);
 		Input.SetAxis("Vertical", 0);
-		Say("Backed away from the elf to " + player.transform.position);
+		Say("Backed away from the elf to " + _player.transform.position);
 
 		Say("Reloads");
 		Input.SetButton("Reload", true);
@@ -95,7 +95,7 @@ public static class Program {
 			Vector3 target = santa._santaPhase == SantaPhase.SantaInSled ? santa.sledModel.transform.position : santa.transform.position;
 			Vector3 velocity = (santa.transform.position - last) / Time.deltaTime;
 			last = santa.transform.position;
-			Shoot(target + velocity * (0.3f + Vector3.Distance(target, player.transform.position) / player.projectile.GetComponent<Projectile>().speed), i);
+			Shoot(target + velocity * (0.3f + Vector3.Distance(target, _player.transform.position) / _player.projectile.GetComponent<Projectile>().speed), i);
 		}
 		Input.SetMouseButton(0, false);
 		Frames(200);
