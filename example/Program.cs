@@ -71,7 +71,7 @@ public static class Program {
 		Input.SetMouseButton(0, false);
 		Input.SetButton("Reload", false);
 		Input.SetAxis("Vertical", -1);
-		Frames(100);
+		while (Vector3.Distance(_player.transform.position, _elf.transform.position) <= _elf.aggroLoseRange) Frames(1);
 		Input.SetAxis("Vertical", 0);
 		Say("Backed away from the elf to " + _player.transform.position);
 

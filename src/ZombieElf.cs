@@ -68,6 +68,7 @@ public class ZombieElf : DamageableObject {
 		    case ZombieElfPhase.Chasing:
 			    if(distToPlayer > aggroLoseRange) {
 				    BeginPhase(ZombieElfPhase.Idle);
+				    break;
 			    }
 			    // _attack stays set until the Throw state is reached, so a short approach still
 			    // triggers a full attack.
@@ -87,7 +88,7 @@ public class ZombieElf : DamageableObject {
             _respawnTimer -= Time.deltaTime;
             if(_respawnTimer <= 0f) {
                 health = maxHealth;
-                _zombieElfPhase = ZombieElfPhase.Idle;
+                BeginPhase(ZombieElfPhase.Idle);
                 GetComponent<CharacterController>().enabled = true;
                 _characterMotor.enabled = true;
                 UpdateHealthBar();
@@ -100,6 +101,7 @@ public class ZombieElf : DamageableObject {
 		_zombieElfPhase = nextPhase;
 		switch (nextPhase) {
 		case ZombieElfPhase.Idle:
+			_characterMotor.inputMoveDirection = Vector3.zero;
 			break;
 		case ZombieElfPhase.Chasing:
 			break;

@@ -40,16 +40,22 @@ public class EnemyTests : SceneTest {
 		Assert.Equal(2, player.health);
 		Assert.True(elf.elfLeftFootstepAudioSource.isPlaying || elf.elfRightFootstepAudioSource.isPlaying);
 
+		player.transform.position += new Vector3(12, 0, 0);
+		Seconds(1);
 		Vector3 away = elf.GetComponent<CharacterMotor>().inputMoveDirection;
 		player.transform.position = elf.transform.position - away * 20;
-		float distance = Vector3.Distance(elf.transform.position, player.transform.position);
+		Engine.Frame();
+		Vector3 stopped = elf.transform.position;
 		Seconds(2);
-		Assert.True(Vector3.Distance(elf.transform.position, player.transform.position) > distance);
+		Assert.True(Vector3.Distance(elf.transform.position, stopped) < 0.1f);
 
+		player.transform.position = stopped + away * 9;
 		elf.DoDamage(25);
 		Assert.True(elf.healthBar.activeSelf);
 		Assert.Equal(1.5f, elf.healthBar.transform.localScale.x, 3);
+		Seconds(1);
 		elf.DoDamage(75);
+		player.transform.position -= away * 30;
 		Assert.False(elf.healthBar.activeSelf);
 		Vector3 fell = elf.transform.position;
 		Seconds(4.9f);
@@ -57,6 +63,8 @@ public class EnemyTests : SceneTest {
 		Assert.True(elf.Dead);
 		Seconds(0.2f);
 		Assert.Equal(elf.maxHealth, elf.health);
+		Seconds(2);
+		Assert.True(Vector3.Distance(elf.transform.position, fell) < 0.1f);
 	}
 
 	[Fact]
