@@ -292,8 +292,12 @@ public static class Level {
 		return pan;
 	}
 
-	/// <summary>The whole level: the player, an elf behind a rock, Santa, pickups and the graph they path on.</summary>
+	/// <summary>The town's terrain: the stand-in takes its collider as the ground at height 0.</summary>
+	public static TerrainCollider Terrain () { return Object("Terrain", Vector3.zero).AddComponent<TerrainCollider>(); }
+
+	/// <summary>The whole level: its terrain, the player, an elf behind a rock, Santa, pickups and the graph they path on.</summary>
 	public static Player Town (int health = 3) {
+		Terrain();
 		Graph();
 		Obstacle(new Vector3(0, 0, 10), 2);
 		Player player = Player(Vector3.zero, health);

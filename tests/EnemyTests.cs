@@ -99,6 +99,7 @@ public class EnemyTests : SceneTest {
 		Vector3 landed = santa.transform.position;
 		Seconds(2.5f);
 		Assert.Equal(0, santa.transform.position.y);
+		Assert.Equal(0, sled.transform.position.y);
 		Assert.True(Vector3.Distance(santa.transform.position, landed) > 3);
 		Assert.NotEmpty(Object.FindObjectsOfType(typeof(SantaPresentMine)));
 		Assert.NotNull(Thrown());

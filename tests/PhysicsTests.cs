@@ -82,15 +82,22 @@ public class PhysicsTests : SceneTest {
 		Assert.Equal(2, player.health);
 
 		Seconds(1);
-		Spawn(Level.CandyExplosion(), player.transform.position + new Vector3(3.1f, 0, 0), Vector3.forward);
-		Engine.Frames(2);
+		Level.Terrain();
+		present = Spawn(Level.Present(), player.transform.position + new Vector3(3.1f, 0.5f, 0), -Vector3.up);
+		Engine.Frames(3);
+		Assert.True(present == null);
+		Assert.Equal(player.transform.position + new Vector3(3.1f, 0, 0), Find("CandyExplosion(Clone)").transform.position);
 		Assert.Equal(2, player.health);
+		Spawn(Level.Present(), player.transform.position + new Vector3(2.9f, 0.5f, 0), -Vector3.up);
+		Engine.Frames(3);
+		Assert.Equal(1, player.health);
 
+		Seconds(1);
 		GameObject mine = Spawn(Level.Mine(), player.transform.position + new Vector3(0, 0, 2), Vector3.forward);
 		Input.SetAxis("Vertical", 1);
 		Seconds(0.3f);
 		Assert.True(mine == null);
-		Assert.Equal(1, player.health);
+		Assert.Equal(0, player.health);
 	}
 
 	[Fact]

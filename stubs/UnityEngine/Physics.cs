@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's physics: every collider is taken as a sphere round its object's position,
-// flat ground lies at height 0, rigidbodies fall under gravity, and triggers report when they start to touch.
+// flat ground lies at height 0, rigidbodies fall under gravity to it, and triggers report when they start to touch.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,9 @@ namespace UnityEngine {
 	}
 
 	public class SphereCollider : Collider { }
+
+	/// <summary>The terrain's collider: the ground plane at height 0, which casts and controllers pass by.</summary>
+	public class TerrainCollider : Collider { }
 
 	public class ControllerColliderHit {
 		public Collider collider;
@@ -59,7 +62,7 @@ namespace UnityEngine {
 		internal static List<Collider> Colliders (int mask) {
 			var list = new List<Collider>();
 			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider))) {
-				if (c.enabled && ((LayerMask)mask).Contains(c.gameObject.layer)) list.Add(c);
+				if (c.enabled && !(c is TerrainCollider) && ((LayerMask)mask).Contains(c.gameObject.layer)) list.Add(c);
 			}
 			return list;
 		}
@@ -68,12 +71,23 @@ namespace UnityEngine {
 			return !ignored.Contains(a.gameObject.layer << 5 | b.gameObject.layer) && Vector3.Distance(a.transform.position, b.transform.position) < a.radius + b.radius;
 		}
 
-		/// <summary>Moves the bodies by their velocity, then sends OnTriggerEnter for each new trigger contact.</summary>
+		/// <summary>
+		/// Moves the bodies by their velocity, stopping them on the ground, where a trigger that lands is told
+		/// OnTriggerEnter with the terrain's collider; then sends OnTriggerEnter for each new trigger contact.
+		/// </summary>
 		internal static void Step (float dt) {
+			Object[] ground = Object.FindObjectsOfType(typeof(TerrainCollider));
 			foreach (Rigidbody body in Object.FindObjectsOfType(typeof(Rigidbody))) {
 				if (body.isKinematic) continue;
 				if (body.useGravity) body.velocity += gravity * dt;
-				body.transform.position += body.velocity * dt;
+				Vector3 from = body.transform.position, p = from + body.velocity * dt;
+				if (p.y <= 0) {
+					p.y = 0;
+					body.velocity = Vector3.zero;
+				}
+				body.transform.position = p;
+				Collider c = body.GetComponent<Collider>();
+				if (from.y > 0 && p.y == 0 && ground.Length > 0 && c != null && c.isTrigger) body.gameObject.SendMessage("OnTriggerEnter", ground[0], SendMessageOptions.DontRequireReceiver);
 			}
 			List<Collider> all = Colliders(~0);
 			var now = new HashSet<Tuple<Collider, Collider>>();
