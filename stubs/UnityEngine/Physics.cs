@@ -76,7 +76,6 @@ namespace UnityEngine {
 		/// OnTriggerEnter with the terrain's collider; then sends OnTriggerEnter for each new trigger contact.
 		/// </summary>
 		internal static void Step (float dt) {
-			Object[] ground = Object.FindObjectsOfType(typeof(TerrainCollider));
 			foreach (Rigidbody body in Object.FindObjectsOfType(typeof(Rigidbody))) {
 				if (body.isKinematic) continue;
 				if (body.useGravity) body.velocity += gravity * dt;
@@ -87,7 +86,10 @@ namespace UnityEngine {
 				}
 				body.transform.position = p;
 				Collider c = body.GetComponent<Collider>();
-				if (from.y > 0 && p.y == 0 && ground.Length > 0 && c != null && c.isTrigger) body.gameObject.SendMessage("OnTriggerEnter", ground[0], SendMessageOptions.DontRequireReceiver);
+				if (from.y > 0 && p.y == 0 && c != null && c.isTrigger) {
+					Object[] ground = Object.FindObjectsOfType(typeof(TerrainCollider));
+					if (ground.Length > 0) body.gameObject.SendMessage("OnTriggerEnter", ground[0], SendMessageOptions.DontRequireReceiver);
+				}
 			}
 			List<Collider> all = Colliders(~0);
 			var now = new HashSet<Tuple<Collider, Collider>>();
