@@ -3,7 +3,7 @@ using UnityEngine;
 public class Button : MonoBehaviour {
 
 	public Color normalColor = Color.white;
-	public Color hoverColor = new Color(130,0,255);
+	public Color hoverColor = new Color(130/255f,0,1);
 	public Color downColor = Color.red;
 	public Color disabledColor = new Color(1,1,1,0.5f);
 

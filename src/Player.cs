@@ -403,15 +403,15 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
-    /// Aims from the camera: if the ray hits, the ball heads from the player toward that point,
-    /// else along the camera forward.
+    /// Aims from the camera: if the ray hits within aimingMaxDistance, the ball heads from the player
+    /// toward that point, else along the camera forward.
     /// </summary>
     private void OnSpawnSnowball()
     {
         Quaternion cameraPointingRotation;
         RaycastHit hit;
         //aiming at stuff
-        if (Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, float.PositiveInfinity, aimLayerMask))
+        if (Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, aimingMaxDistance, aimLayerMask))
         {
             cameraPointingRotation = Quaternion.LookRotation((hit.point - transform.position).normalized);
         }       

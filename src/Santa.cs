@@ -202,7 +202,10 @@ public class Santa : DamageableObject
                     //melee attack: play sound and animation any time
                     if (Vector3.Distance(transform.position, Player.instance.transform.position) < meleeAttackStartRange)
                     {
-                        santaMeleeAttackAudioSource.Play();
+                        if (!santaMeleeAttackAudioSource.isPlaying)
+                        {
+                            santaMeleeAttackAudioSource.Play();
+                        }
 
                         _attack = true;
                     }
@@ -369,6 +372,10 @@ public class Santa : DamageableObject
         while (_santaPhase == SantaPhase.SantaRunningAroundTown)
         {
             yield return new WaitForSeconds(placePresentMinesCooldown);
+            if (_santaPhase != SantaPhase.SantaRunningAroundTown)
+            {
+                yield break;
+            }
             Instantiate(santaPresentMinePrefab, transform.position - transform.forward, transform.rotation);
         }
     }
@@ -429,6 +436,9 @@ public class Santa : DamageableObject
         {
             switch (_santaPhase)
             {
+                case SantaPhase.Intro:
+                    BeginPhase(SantaPhase.SantaInSled);
+                    break;
                 case SantaPhase.SantaInSled:
                     BeginPhase(SantaPhase.SantaRunningAroundTown);
                     break;
@@ -452,7 +462,7 @@ public class Santa : DamageableObject
         scale.x = progress * healthBarMaxX;
         // The bar is hidden when empty or full, so it only appears once Santa has taken damage in
         // a phase.
-        if (scale.x == 0 || health >= GetHealthForPhase(_santaPhase))
+        if (scale.x <= 0 || health >= GetHealthForPhase(_santaPhase))
         {
             healthBar.SetActive(false);
         }

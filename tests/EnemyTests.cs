@@ -120,6 +120,16 @@ public class EnemyTests : SceneTest {
 	}
 
 	[Fact]
+	public void ASnowballInTheIntroEndsItAndTheSledFightBegins () {
+		Santa santa = Level.Santa(new Vector3(0, 20, -25));
+		Engine.Frame();
+		Object.Instantiate(player.projectile, santa.transform.position - santa.transform.forward * 1.4f, santa.transform.rotation);
+		Engine.Frames(2);
+		Assert.Equal(SantaPhase.SantaInSled, santa._santaPhase);
+		Assert.NotNull(Thrown());
+	}
+
+	[Fact]
 	public void SantaChasesOnOnceAPathIsFoundAfterAFailedOne () {
 		Object.DestroyImmediate(AstarPath.active.gameObject);
 		Santa santa = Level.Santa(new Vector3(-15, 12, -15));
