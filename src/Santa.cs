@@ -621,7 +621,7 @@ public class Santa : DamageableObject
         }
         if (angle == angle)
         {
-            angle *= 57.29578f;
+            angle *= Mathf.Rad2Deg;
             Vector3 diffNormalized = Utility.OnlyYRotation(diff).normalized;
             // Builds the direction by weighting horizontal and up by the angle in degrees: 45°
             // gives equal parts.
