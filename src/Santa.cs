@@ -553,17 +553,17 @@ public class Santa : DamageableObject
             _path = p;
 
             //find the node closest to the agent            
-            float closestDistanceSqr = float.PositiveInfinity;
+            float closestDistance = float.PositiveInfinity;
             // Skips index 0 (the start position) and picks the nearest later node that is not
             // already within nextWaypointDistance.
             int nextIndex = 1;
 
             for (int i = 1; i < _path.vectorPath.Count; i++)
             {
-                float distanceSqr = Vector3.Distance(transform.position, _path.vectorPath[i]);
-                if (distanceSqr > nextWaypointDistance && distanceSqr < closestDistanceSqr)
+                float distance = Vector3.Distance(transform.position, _path.vectorPath[i]);
+                if (distance > nextWaypointDistance && distance < closestDistance)
                 {
-                    closestDistanceSqr = distanceSqr;
+                    closestDistance = distance;
                     nextIndex = i;
                 }
             }
@@ -607,17 +607,17 @@ public class Santa : DamageableObject
         float speedSqr = speed * speed;
         float speed4 = speedSqr * speedSqr;
 
-        float x = diff.y;
+        float y = diff.y;
         float g = gravity;
         float xz = Utility.OnlyYRotation(diff).magnitude;
         float xzSqr = xz * xz;
 
         // Low-arc angle; the square root is NaN when the speed cannot reach the target.
-        float angle = Mathf.Atan((speedSqr - Mathf.Sqrt(speed4 - g * (g * xzSqr + 2f * x * speedSqr))) / (g * xz));
+        float angle = Mathf.Atan((speedSqr - Mathf.Sqrt(speed4 - g * (g * xzSqr + 2f * y * speedSqr))) / (g * xz));
         // A NaN angle is the only value not equal to itself.
         if (angle != angle)
         {
-            angle = Mathf.Atan((speedSqr + Mathf.Sqrt(speed4 - g * (g * xzSqr + 2f * x * speedSqr))) / (g * xz));
+            angle = Mathf.Atan((speedSqr + Mathf.Sqrt(speed4 - g * (g * xzSqr + 2f * y * speedSqr))) / (g * xz));
         }
         if (angle == angle)
         {
