@@ -48,7 +48,7 @@ public class ZombieElf : DamageableObject {
 
 		// The callback is set before the Repathing coroutine starts, so the first path result is
 		// handled.
-		_seeker.pathCallback = new OnPathDelegate(OnPathCompleted);
+		_seeker.pathCallback = OnPathCompleted;
 		BeginPhase(ZombieElfPhase.Idle);
 		StartCoroutine(Repathing());
 	}
