@@ -262,10 +262,10 @@ public class Player : MonoBehaviour
             }
             else
             {
-                Vector3 _horizontalVelocity = Utility.OnlyYRotation(_characterMotor.movement.velocity);
-                if (_horizontalVelocity != Vector3.zero)
+                Vector3 horizontalVelocity = Utility.OnlyYRotation(_characterMotor.movement.velocity);
+                if (horizontalVelocity != Vector3.zero)
                 {
-                    transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(_horizontalVelocity.normalized), slerpTime);
+                    transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(horizontalVelocity.normalized), slerpTime);
                 }
             }
         }
